@@ -58,10 +58,11 @@ namespace Win32ApiUtils.User32Collect
             try
             {
                 Unsafe.InitBlock(ptrBuffer.ToPointer(), 0, (uint)length);
-                User32.GetWindowText(hwnd, (char*)ptrBuffer, length);
-                // Decodes the bytes as code page 936 and drops the last two bytes, so the result
-                // depends on how GetWindowText writes into this buffer.
-                result = new string((sbyte*)ptrBuffer, 0, length - 2, Encoding.GetEncoding(936));
+                // The length may be larger than the text (another process's window gives twice
+                // the char count), so only the bytes that GetWindowText copies are decoded, as
+                // code page 936.
+                var copied = User32.GetWindowText(hwnd, (char*)ptrBuffer, length);
+                result = new string((sbyte*)ptrBuffer, 0, copied, Encoding.GetEncoding(936));
             }
             finally
             {
