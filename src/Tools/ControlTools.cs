@@ -208,9 +208,11 @@ namespace Win32ApiUtils.Tools
 
                     //获取矩形
                     buffer = new byte[256];
-                    // 0x1104 is TVM_GETITEMRECT; its output RECT goes past the 256-byte text area
-                    // in the same page.
-                    User32.SendMessage((IntPtr)Item, 0x1104, 0, dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length);
+                    // 0x1104 is TVM_GETITEMRECT; its RECT goes past the 256-byte text area in the
+                    // same page, and the tree view reads the item's handle from its first bytes.
+                    Kernel32.WriteProcessMemory(openProcess, dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length,
+                        Marshal.UnsafeAddrOfPinnedArrayElement(new[] { Item }, 0), sizeof(int), ref nSize);
+                    User32.SendMessage(TreeViewHandle, 0x1104, 0, dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length);
                     Kernel32.ReadProcessMemory(openProcess,
                         dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length,
                         Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0), buffer.Length, ref nSize);
@@ -360,8 +362,9 @@ namespace Win32ApiUtils.Tools
             User32.SetForegroundWindow(hwnd);
             RECT rect;
             User32.GetWindowRect(hwnd, out rect);
-            // Clicking just inside the top-left corner puts focus on the year field before typing.
-            MouseTools.MouseClick(rect.X1 + 2, rect.Y1 + 2, hwnd);
+            // Clicking 12 pixels in from the left edge, past the border, puts focus on the year
+            // field before typing.
+            MouseTools.MouseClick(rect.X1 + 12, rect.Y1 + 2, hwnd);
             KeyboardTools.SendString(dt.Year.ToString());
             Thread.Sleep(waitMS);
             if (needRight)
