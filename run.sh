@@ -9,7 +9,8 @@ case "${1:-}" in
     *) echo "usage: $0 test|example" >&2; exit 2 ;;
 esac
 
-if ! command -v wine >/dev/null || ! command -v Xvfb >/dev/null || ! dpkg -s wine32:i386 >/dev/null 2>&1; then
+if ! command -v wine >/dev/null || ! command -v Xvfb >/dev/null || ! dpkg -s wine32:i386 >/dev/null 2>&1 \
+    || [ ! -e /usr/share/i18n/locales/zh_CN ]; then
     dpkg --add-architecture i386
     apt-get update -qq
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq wine wine64 wine32:i386 xvfb locales >/dev/null
