@@ -210,11 +210,12 @@ namespace Win32ApiUtils.Tools
                     buffer = new byte[256];
                     // 0x1104 is TVM_GETITEMRECT; its RECT goes past the 256-byte text area in the
                     // same page, and the tree view reads the item's handle from its first bytes.
-                    Kernel32.WriteProcessMemory(openProcess, dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length,
+                    var rectAddr = dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length;
+                    Kernel32.WriteProcessMemory(openProcess, rectAddr,
                         Marshal.UnsafeAddrOfPinnedArrayElement(new[] { Item }, 0), sizeof(int), ref nSize);
-                    User32.SendMessage(TreeViewHandle, 0x1104, 0, dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length);
+                    User32.SendMessage(TreeViewHandle, 0x1104, 0, rectAddr);
                     Kernel32.ReadProcessMemory(openProcess,
-                        dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length,
+                        rectAddr,
                         Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0), buffer.Length, ref nSize);
 
                     var rect = Marshal.PtrToStructure<RECT>(Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0));
