@@ -13,10 +13,12 @@ namespace Win32ApiUtils.Tests
         public void ComboBoxItemsAreReadAndSelected()
         {
             var combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
-            combo.Items.AddRange(new object[] { "one", "第二项", "three" });
+            // An item of 48 bytes or more too.
+            var longItem = new string('x', 20) + "很长的项目名称" + new string('y', 30);
+            combo.Items.AddRange(new object[] { "one", "第二项", "three", longItem });
             using var form = Shown.Form(new Form { Controls = { combo } });
 
-            Assert.Equal(new[] { "one", "第二项", "three" }, ControlTools.CBB_GetValues(combo.Handle));
+            Assert.Equal(new[] { "one", "第二项", "three", longItem }, ControlTools.CBB_GetValues(combo.Handle));
             ControlTools.CBB_ChangeSelected(combo.Handle, 2);
             Assert.Equal(2, combo.SelectedIndex);
             // A window that is no combo box answers CB_GETCOUNT with no items.
@@ -29,10 +31,14 @@ namespace Win32ApiUtils.Tests
             var list = new ListView { View = View.Details, Columns = { "A", "B" } };
             list.Items.Add(new ListViewItem(new[] { "a0", "b0" }));
             list.Items.Add(new ListViewItem(new[] { "a1", "单元格" }));
+            var longText = new string('z', 200);
+            list.Items.Add(new ListViewItem(new[] { "a2", longText }));
             using var form = Shown.Form(new Form { Controls = { list } });
 
             Assert.Equal("a0", ControlTools.LV_GetCellText(list.Handle, 0, 0));
             Assert.Equal("单元格", ControlTools.LV_GetCellText(list.Handle, 1, 1));
+            // A long cell comes back cut to the 127 chars that the buffer holds.
+            Assert.Equal(longText.Substring(0, 127), ControlTools.LV_GetCellText(list.Handle, 2, 1));
             // The UTF-16 bytes are read again under the given encoding.
             Assert.Equal(Encoding.BigEndianUnicode.GetString(Encoding.Unicode.GetBytes("b0")),
                 ControlTools.LV_GetCellText(list.Handle, 0, 1, Encoding.BigEndianUnicode));

@@ -50,6 +50,15 @@ namespace Win32ApiUtils.Tests
             Assert.Equal(client.Width * client.Height, pixels.Count);
             Assert.Equal(new Point(client.X - window.X1, client.Y - window.Y1), pixels[0].Point);
 
+            // A named colour matches pixels of the same value.
+            using var red = new Bitmap(2, 1);
+            red.SetPixel(1, 0, Color.FromArgb(255, 0, 0));
+            Assert.Equal(new Point(1, 0), Assert.Single(DisplayTools.GetPixels(red, Color.Red)).Point);
+
+            // Each capture gives its display DC back: Wine's GDI holds about 32,700 handles.
+            for (var i = 0; i < 33000; i++)
+                DisplayTools.ScreenShot(0, 0, 1, 1).Dispose();
+
             Assert.Null(DisplayTools.ScreenShot(IntPtr.Zero));
             Assert.Null(DisplayTools.GetPixels(IntPtr.Zero, colour));
         }

@@ -45,6 +45,7 @@ namespace Win32ApiUtils.Tools
         {
             var CB_GETCOUNT = 0x0146;
             var CB_GETLBTEXT = 0x148;
+            var CB_GETLBTEXTLEN = 0x149;
             // CB_GETCOUNT returns the item count, or a negative error value, which makes the loop
             // run zero times.
             var count = User32.SendMessage(hwnd, CB_GETCOUNT, 0, "");
@@ -52,9 +53,9 @@ namespace Win32ApiUtils.Tools
             var values = new List<string>();
             for (var i = 0; i < count; i++)
             {
-                // Each item is read into a fresh 48-byte buffer; text longer than that overruns
-                // it, since CB_GETLBTEXT takes no length.
-                var bytes = new byte[48];
+                // CB_GETLBTEXT takes no length, so each item's buffer is sized by CB_GETLBTEXTLEN
+                // (bytes of the ANSI text) plus the terminator.
+                var bytes = new byte[User32.SendMessage(hwnd, CB_GETLBTEXTLEN, i, 0) + 1];
                 fixed (byte* ptr = bytes)
                 {
                     // The buffer pointer is cast to int, which holds only in a 32-bit process.
@@ -103,12 +104,14 @@ namespace Win32ApiUtils.Tools
             var dwRemoteThreadAddr = Kernel32.VirtualAllocEx(openProcess, IntPtr.Zero, 4096, AllocationFlags.MEM_COMMIT | AllocationFlags.MEM_RESERVE, AllocationProtectFlags.PAGE_READWRITE);
             try
             {
-                byte[] buffer = new byte[256];
-                LVITEM[] ITEM = new LVITEM[1];
+                // Both arrays are pinned, as their addresses are handed to native calls.
+                byte[] buffer = GC.AllocateArray<byte>(256, pinned: true);
+                LVITEM[] ITEM = GC.AllocateArray<LVITEM>(1, pinned: true);
                 ITEM[0].mask = LVIF_TEXT;
                 ITEM[0].iItem = row;
                 ITEM[0].iSubItem = col;
-                ITEM[0].cchTextMax = buffer.Length;
+                // cchTextMax counts UTF-16 chars: 127 and the terminator fill the 256 bytes.
+                ITEM[0].cchTextMax = buffer.Length / sizeof(char);
                 // The text buffer is placed right after the struct in the same remote page, so one
                 // allocation serves both.
                 ITEM[0].pszText = (IntPtr)(dwRemoteThreadAddr + Marshal.SizeOf(typeof(LVITEM)));
@@ -124,7 +127,7 @@ namespace Win32ApiUtils.Tools
                 Kernel32.ReadProcessMemory(openProcess, dwRemoteThreadAddr + Marshal.SizeOf(typeof(LVITEM)),
                     Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0), buffer.Length, ref nSize);
 
-                // The text is read as UTF-16; up to 256 bytes, i.e. 128 chars, are copied back.
+                // The text is read as UTF-16, up to the terminator within the 256 bytes copied back.
                 var result = Marshal.PtrToStringUni(Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0));
 
                 if (encoding != null)
@@ -185,8 +188,8 @@ namespace Win32ApiUtils.Tools
                 TV_Item lastParent = null;
                 for (int i = 0; i < Num; i++)
                 {
-                    byte[] buffer = new byte[256];
-                    TVITEM[] ITEM = new TVITEM[1];
+                    byte[] buffer = GC.AllocateArray<byte>(256, pinned: true);
+                    TVITEM[] ITEM = GC.AllocateArray<TVITEM>(1, pinned: true);
                     ITEM[0] = new TVITEM();
                     ITEM[0].mask = TVIF_TEXT;
                     ITEM[0].hItem = (IntPtr)Item;
@@ -207,12 +210,13 @@ namespace Win32ApiUtils.Tools
                         Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0));
 
                     //获取矩形
-                    buffer = new byte[256];
+                    buffer = GC.AllocateArray<byte>(256, pinned: true);
+                    BitConverter.TryWriteBytes(buffer, Item);
                     // 0x1104 is TVM_GETITEMRECT; its RECT goes past the 256-byte text area in the
                     // same page, and the tree view reads the item's handle from its first bytes.
                     var rectAddr = dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length;
                     Kernel32.WriteProcessMemory(openProcess, rectAddr,
-                        Marshal.UnsafeAddrOfPinnedArrayElement(new[] { Item }, 0), sizeof(int), ref nSize);
+                        Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0), sizeof(int), ref nSize);
                     User32.SendMessage(TreeViewHandle, 0x1104, 0, rectAddr);
                     Kernel32.ReadProcessMemory(openProcess,
                         rectAddr,

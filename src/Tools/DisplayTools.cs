@@ -74,11 +74,12 @@ namespace Win32ApiUtils.Tools
         /// <returns></returns>
         public static double GetScreenScalingFactor()
         {
-            Graphics g = Graphics.FromHwnd(IntPtr.Zero);
+            using Graphics g = Graphics.FromHwnd(IntPtr.Zero);
             IntPtr hdc = g.GetHdc();
             // DESKTOPVERTRES is the physical pixel height; dividing by the logical height gives
             // scaling, e.g. 1620/1080 = 1.5.
             int width = Gdi32.GetDeviceCaps(hdc, DeviceCapFlags.DESKTOPVERTRES);
+            g.ReleaseHdc(hdc);
 
             double fontFactor = (double)width / System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
             return fontFactor;
@@ -126,6 +127,10 @@ namespace Win32ApiUtils.Tools
             Gdi32.BitBlt(hdest, 0, 0, width, height, hsrc, x, y, NativeValues.SRCCOPY);
             g1.ReleaseHdc(hsrc);
             g0.ReleaseHdc(hdest);
+            g0.Dispose();
+            g1.Dispose();
+            // The display DC is deleted once nothing draws from it.
+            Gdi32.DeleteDC(hscrdc);
 
             return bmp;
         }
@@ -139,7 +144,7 @@ namespace Win32ApiUtils.Tools
         public static Color GetPixelColor(int x, int y)
         {
             // A one-pixel capture at the given screen point.
-            var bitmap = ScreenShot(x, y, 1, 1);
+            using var bitmap = ScreenShot(x, y, 1, 1);
             var color = bitmap.GetPixel(0, 0);
             return color;
         }
@@ -160,7 +165,7 @@ namespace Win32ApiUtils.Tools
 
         public static List<Pixel> GetPixels(int x, int y, int width, int height, Color color)
         {
-            var bitmap = ScreenShot(x, y, width, height);
+            using var bitmap = ScreenShot(x, y, width, height);
             return GetPixels(bitmap, color);
         }
 
@@ -172,9 +177,9 @@ namespace Win32ApiUtils.Tools
                 for (var j = 0; j < bmp.Width; j++)
                 {
                     var pixelColor = bmp.GetPixel(j, i);
-                    // Color equality also compares alpha and named-colour state, so a named colour
-                    // like Color.Red never equals a captured pixel.
-                    if (pixelColor == color)
+                    // Compared by ARGB value, since Color equality also compares named-colour state
+                    // and a named colour like Color.Red would never equal a captured pixel.
+                    if (pixelColor.ToArgb() == color.ToArgb())
                         result.Add(new Pixel { Point = new Point(j, i), Color = pixelColor });
                 }
             }
