@@ -101,7 +101,7 @@ namespace Win32ApiUtils.Tools
             var openProcess = Kernel32.OpenProcess(PROCESS_VM_ACCESS, false, pid);
             // The list view lives in another process, so LVITEM and its text buffer must sit in
             // that process's memory; one 4096-byte page holds both.
-            var dwRemoteThreadAddr = Kernel32.VirtualAllocEx(openProcess, IntPtr.Zero, 4096, AllocationFlags.MEM_COMMIT | AllocationFlags.MEM_RESERVE, AllocationProtectFlags.PAGE_READWRITE);
+            var remoteAddress = Kernel32.VirtualAllocEx(openProcess, IntPtr.Zero, 4096, AllocationFlags.MEM_COMMIT | AllocationFlags.MEM_RESERVE, AllocationProtectFlags.PAGE_READWRITE);
             try
             {
                 // Both arrays are pinned, as their addresses are handed to native calls.
@@ -114,17 +114,17 @@ namespace Win32ApiUtils.Tools
                 ITEM[0].cchTextMax = buffer.Length / sizeof(char);
                 // The text buffer is placed right after the struct in the same remote page, so one
                 // allocation serves both.
-                ITEM[0].pszText = (IntPtr)(dwRemoteThreadAddr + Marshal.SizeOf(typeof(LVITEM)));
+                ITEM[0].pszText = remoteAddress + Marshal.SizeOf(typeof(LVITEM));
 
                 uint nSize = 0;
 
                 // ITEM is an array so UnsafeAddrOfPinnedArrayElement can give the struct's address
                 // for the copy.
-                Kernel32.WriteProcessMemory(openProcess, dwRemoteThreadAddr,
+                Kernel32.WriteProcessMemory(openProcess, remoteAddress,
                     Marshal.UnsafeAddrOfPinnedArrayElement(ITEM, 0), Marshal.SizeOf(typeof(LVITEM)),
                     ref nSize);
-                User32.SendMessage(hwnd, LVM_GETITEM, 0, dwRemoteThreadAddr);
-                Kernel32.ReadProcessMemory(openProcess, dwRemoteThreadAddr + Marshal.SizeOf(typeof(LVITEM)),
+                User32.SendMessage(hwnd, LVM_GETITEM, 0, remoteAddress);
+                Kernel32.ReadProcessMemory(openProcess, remoteAddress + Marshal.SizeOf(typeof(LVITEM)),
                     Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0), buffer.Length, ref nSize);
 
                 // The text is read as UTF-16, up to the terminator within the 256 bytes copied back.
@@ -134,9 +134,7 @@ namespace Win32ApiUtils.Tools
                 {
                     // Reinterprets the UTF-16 bytes under the given encoding, e.g. re-reading them
                     // as another code page.
-                    var arr = Encoding.Unicode.GetBytes(result);
-                    var encodeStr = encoding.GetString(arr);
-                    return encodeStr;
+                    return encoding.GetString(Encoding.Unicode.GetBytes(result));
                 }
 
                 return result;
@@ -145,7 +143,7 @@ namespace Win32ApiUtils.Tools
             {
                 // Runs even if reading fails, so the remote page and process handle are not
                 // leaked.
-                Kernel32.VirtualFreeEx(openProcess, dwRemoteThreadAddr, 0, FreeFlags.MEM_RELEASE);
+                Kernel32.VirtualFreeEx(openProcess, remoteAddress, 0, FreeFlags.MEM_RELEASE);
                 Kernel32.CloseHandle(openProcess);
             }
         }
@@ -158,7 +156,7 @@ namespace Win32ApiUtils.Tools
 
         public static TV_Item FindItem(this List<TV_Item> list, int hwnd)
         {
-            return list.Find(item => item.Hwnd == (IntPtr)hwnd);
+            return list.Find(item => item.Hwnd == hwnd);
         }
 
         public static TV_Item FindItem(this List<TV_Item> list, string text)
@@ -177,44 +175,43 @@ namespace Win32ApiUtils.Tools
             User32.GetWindowThreadProcessId(TreeViewHandle, out var pid);
             const int PROCESS_VM_ACCESS = (0x0008 | 0x0010 | 0x0020);
             var openProcess = Kernel32.OpenProcess(PROCESS_VM_ACCESS, false, pid);
-            int dwRemoteThreadAddr = Kernel32.VirtualAllocEx(openProcess, IntPtr.Zero, 4096, AllocationFlags.MEM_COMMIT | AllocationFlags.MEM_RESERVE, AllocationProtectFlags.PAGE_READWRITE);
+            int remoteAddress = Kernel32.VirtualAllocEx(openProcess, IntPtr.Zero, 4096, AllocationFlags.MEM_COMMIT | AllocationFlags.MEM_RESERVE, AllocationProtectFlags.PAGE_READWRITE);
             try
             {
                 // 0x1105 is TVM_GETCOUNT; 0x110A is TVM_GETNEXTITEM, here with TVGN_ROOT to get
                 // the first root item.
-                int Num = User32.SendMessage(TreeViewHandle, 0x1105, 0, 0);
-                int Item = User32.SendMessage(TreeViewHandle, 0x110A, 0, 0);
+                int count = User32.SendMessage(TreeViewHandle, 0x1105, 0, 0);
+                int hItem = User32.SendMessage(TreeViewHandle, 0x110A, TVGN_ROOT, 0);
 
                 TV_Item lastParent = null;
-                for (int i = 0; i < Num; i++)
+                for (int i = 0; i < count; i++)
                 {
                     byte[] buffer = GC.AllocateArray<byte>(256, pinned: true);
                     TVITEM[] ITEM = GC.AllocateArray<TVITEM>(1, pinned: true);
-                    ITEM[0] = new TVITEM();
                     ITEM[0].mask = TVIF_TEXT;
-                    ITEM[0].hItem = (IntPtr)Item;
-                    ITEM[0].pszText = (IntPtr)(dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)));
+                    ITEM[0].hItem = hItem;
+                    ITEM[0].pszText = remoteAddress + Marshal.SizeOf(typeof(TVITEM));
                     ITEM[0].cchTextMax = buffer.Length;
 
                     uint nSize = 0;
-                    Kernel32.WriteProcessMemory(openProcess, dwRemoteThreadAddr,
+                    Kernel32.WriteProcessMemory(openProcess, remoteAddress,
                         Marshal.UnsafeAddrOfPinnedArrayElement(ITEM, 0), Marshal.SizeOf(typeof(TVITEM)),
                         ref nSize);
                     // 0x110C is TVM_GETITEM, filling the remote TVITEM and its text buffer.
-                    User32.SendMessage(TreeViewHandle, 0x110C, 0, dwRemoteThreadAddr);
-                    Kernel32.ReadProcessMemory(openProcess, dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)),
+                    User32.SendMessage(TreeViewHandle, 0x110C, 0, remoteAddress);
+                    Kernel32.ReadProcessMemory(openProcess, remoteAddress + Marshal.SizeOf(typeof(TVITEM)),
                         Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0), buffer.Length, ref nSize);
 
                     // Tree text is decoded as ANSI, unlike the UTF-16 read used for list views.
-                    string Str = Marshal.PtrToStringAnsi(
+                    string text = Marshal.PtrToStringAnsi(
                         Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0));
 
                     //获取矩形
                     buffer = GC.AllocateArray<byte>(256, pinned: true);
-                    BitConverter.TryWriteBytes(buffer, Item);
+                    BitConverter.TryWriteBytes(buffer, hItem);
                     // 0x1104 is TVM_GETITEMRECT; its RECT goes past the 256-byte text area in the
                     // same page, and the tree view reads the item's handle from its first bytes.
-                    var rectAddr = dwRemoteThreadAddr + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length;
+                    var rectAddr = remoteAddress + Marshal.SizeOf(typeof(TVITEM)) + buffer.Length;
                     Kernel32.WriteProcessMemory(openProcess, rectAddr,
                         Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0), sizeof(int), ref nSize);
                     User32.SendMessage(TreeViewHandle, 0x1104, 0, rectAddr);
@@ -224,42 +221,42 @@ namespace Win32ApiUtils.Tools
 
                     var rect = Marshal.PtrToStructure<RECT>(Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0));
 
-                    var item = new TV_Item(Str, (IntPtr)Item, lastParent, rect);
+                    var item = new TV_Item(text, hItem, lastParent, rect);
                     result.Add(item);
 
-                    if (TreeViewHandle == IntPtr.Zero || Item == 0)
+                    if (TreeViewHandle == IntPtr.Zero || hItem == 0)
                         break;
 
                     // TVGN_CHILD first: if the item has a child, the current item becomes the
                     // parent for the next one.
-                    var next = User32.SendMessage(TreeViewHandle, 0x110A, 4, Item);
+                    var next = User32.SendMessage(TreeViewHandle, 0x110A, TVGN_CHILD, hItem);
                     lastParent = item;
 
                     if (next == 0)
                     {
                         // With no child, the next sibling shares the current item's parent.
-                        next = User32.SendMessage(TreeViewHandle, 0x110A, 1, Item);
+                        next = User32.SendMessage(TreeViewHandle, 0x110A, TVGN_NEXT, hItem);
                         lastParent = result.FindItem(lastParent?.Parent?.Hwnd ?? IntPtr.Zero);
                     }
 
-                    var tempItem = Item;
+                    var tempItem = hItem;
                     // With no sibling either, climb with TVGN_PARENT until an ancestor has a next
                     // sibling; reaching the root with none ends the walk.
                     while (next == 0 && tempItem != 0)
                     {
                         //查找父节点
-                        tempItem = User32.SendMessage(TreeViewHandle, 0x110A, 3, tempItem);
-                        next = User32.SendMessage(TreeViewHandle, 0x110A, 1, tempItem);
+                        tempItem = User32.SendMessage(TreeViewHandle, 0x110A, TVGN_PARENT, tempItem);
+                        next = User32.SendMessage(TreeViewHandle, 0x110A, TVGN_NEXT, tempItem);
                         lastParent = result.FindItem(result.FindItem(tempItem)?.Parent?.Hwnd ?? IntPtr.Zero);
                     }
-                    Item = next;
+                    hItem = next;
                 }
             }
             finally
             {
                 // Allocation failure returns 0, so only a real address is freed.
-                if (dwRemoteThreadAddr != 0)
-                    Kernel32.VirtualFreeEx(openProcess, dwRemoteThreadAddr, 0, FreeFlags.MEM_RELEASE);
+                if (remoteAddress != 0)
+                    Kernel32.VirtualFreeEx(openProcess, remoteAddress, 0, FreeFlags.MEM_RELEASE);
                 Kernel32.CloseHandle(openProcess);
             }
             return result;
@@ -348,9 +345,7 @@ namespace Win32ApiUtils.Tools
         public static DateTime DTP_GetDate(nint hwnd)
         {
             // On parse failure TryParse leaves dt as DateTime.MinValue, which is returned.
-            var dt = DateTime.MinValue;
-            var str = WindowTools.GetText(hwnd);
-            DateTime.TryParse(str, out dt);
+            DateTime.TryParse(WindowTools.GetText(hwnd), out var dt);
             return dt;
         }
 
@@ -365,8 +360,7 @@ namespace Win32ApiUtils.Tools
         public static void DTP_SetDate(nint hwnd, DateTime dt, bool needRight = true, int waitMS = 1000)
         {
             User32.SetForegroundWindow(hwnd);
-            RECT rect;
-            User32.GetWindowRect(hwnd, out rect);
+            User32.GetWindowRect(hwnd, out var rect);
             // Clicking 12 pixels in from the left edge, past the border, puts focus on the year
             // field before typing.
             MouseTools.MouseClick(rect.X1 + 12, rect.Y1 + 2, hwnd);
