@@ -23,8 +23,7 @@ namespace Win32ApiUtils.Tools
             }
 
             User32.keybd_event(key, 0, 0, 0);
-            // Flag 2 is KEYEVENTF_KEYUP, releasing the key pressed above.
-            User32.keybd_event(key, 0, 2, 0);
+            User32.keybd_event(key, 0, KeyEventF.KEYEVENTF_KEYUP, 0);
             Application.DoEvents();
             Thread.Sleep(waitMs);
         }
@@ -40,8 +39,8 @@ namespace Win32ApiUtils.Tools
             // The first key stays held while the second is pressed, as for Ctrl+C.
             User32.keybd_event(keyLongPress, 0, 0, 0);
             User32.keybd_event(keyShortPress, 0, 0, 0);
-            User32.keybd_event(keyLongPress, 0, 2, 0);
-            User32.keybd_event(keyShortPress, 0, 2, 0);
+            User32.keybd_event(keyLongPress, 0, KeyEventF.KEYEVENTF_KEYUP, 0);
+            User32.keybd_event(keyShortPress, 0, KeyEventF.KEYEVENTF_KEYUP, 0);
             Application.DoEvents();
             Thread.Sleep(waitMs);
         }
@@ -72,9 +71,9 @@ namespace Win32ApiUtils.Tools
                     {
                         // Bit 8 of VkKeyScan's high byte means Shift is needed.
                         var shift = ((res >> 8) & 1) != 0;
-                        // With Caps Lock on (VK 20), letters need the opposite Shift state to keep
-                        // the intended case.
-                        if ((User32.GetKeyState(20) & 1) != 0)
+                        // With Caps Lock on, letters need the opposite Shift state to keep the
+                        // intended case.
+                        if ((User32.GetKeyState(Keys.CapsLock) & 1) != 0)
                         {
                             if ((t >= 97 && t <= 122) || (t >= 65 && t <= 90))
                                 shift = !shift;
@@ -83,8 +82,8 @@ namespace Win32ApiUtils.Tools
                         if (shift)
                         {
                             inputs[0].type = SendInputParm_TypeFlags.Keyboard;
-                            // 0x10 is VK_SHIFT, held down around the key press.
-                            inputs[0].ki.wVk = 0x10;
+                            // Shift is held down around the key press.
+                            inputs[0].ki.wVk = (short)Keys.ShiftKey;
                             inputs[0].ki.dwFlags = 0;
                             User32.SendInput(1, inputs, size);
                         }
@@ -100,7 +99,7 @@ namespace Win32ApiUtils.Tools
                         if (shift)
                         {
                             inputs[0].type = SendInputParm_TypeFlags.Keyboard;
-                            inputs[0].ki.wVk = 0x10;
+                            inputs[0].ki.wVk = (short)Keys.ShiftKey;
                             inputs[0].ki.dwFlags = (int)KeyEventF.KEYEVENTF_KEYUP;
                             User32.SendInput(1, inputs, size);
                         }

@@ -61,13 +61,13 @@ namespace Win32ApiUtils.User32Collect
         public static extern bool IsWindowVisible(IntPtr hWnd);
 
         [DllImport("user32.dll")]
-        public static extern void keybd_event(Keys bVk, byte bScan, int dwFlags, int dwExtraInfo);
+        public static extern void keybd_event(Keys bVk, byte bScan, KeyEventF dwFlags, int dwExtraInfo);
 
         [DllImport("user32.dll", EntryPoint = "VkKeyScanW", CharSet = CharSet.Unicode)]
         public static extern short VkKeyScan(char ch);
 
         [DllImport("user32.dll")]
-        public static extern short GetKeyState(int nVirtKey);
+        public static extern short GetKeyState(Keys nVirtKey);
 
         [DllImport("user32.dll")]
         public static extern uint SendInput(uint nInputs, SendInputParm[] pInputs, int cbSize);
