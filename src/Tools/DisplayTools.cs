@@ -29,8 +29,7 @@ namespace Win32ApiUtils.Tools
         /// </summary>
         public static IntPtr IsOverLapped(IntPtr ptr)
         {
-            RECT rect = new RECT();
-            User32.GetWindowRect(ptr, out rect);
+            User32.GetWindowRect(ptr, out var rect);
             // RECT holds edges; Rectangle needs width and height, e.g. 100..300 gives width 200.
             Rectangle formRect = new Rectangle(rect.X1, rect.Y1, rect.X2 - rect.X1, rect.Y2 - rect.Y1);
             return isOverLapped(ptr, formRect);
@@ -52,9 +51,8 @@ namespace Win32ApiUtils.Tools
             if (!User32.IsWindowVisible(upPtr))
                 return isOverLapped(upPtr, formRect);
             //查询upPtr所代表窗口的真实位置大小
-            RECT rect = new RECT();
             // Windows whose rect cannot be read are skipped rather than counted as overlapping.
-            if (User32.GetWindowRect(upPtr, out rect) == 1)
+            if (User32.GetWindowRect(upPtr, out var rect) == 1)
             {
                 Rectangle upRect = new Rectangle(rect.X1, rect.Y1, rect.X2 - rect.X1, rect.Y2 - rect.Y1);
                 //如果两个窗口区域相交，即发生遮挡，返回结果
@@ -78,11 +76,10 @@ namespace Win32ApiUtils.Tools
             IntPtr hdc = g.GetHdc();
             // DESKTOPVERTRES is the physical pixel height; dividing by the logical height gives
             // scaling, e.g. 1620/1080 = 1.5.
-            int width = Gdi32.GetDeviceCaps(hdc, DeviceCapFlags.DESKTOPVERTRES);
+            int physicalHeight = Gdi32.GetDeviceCaps(hdc, DeviceCapFlags.DESKTOPVERTRES);
             g.ReleaseHdc(hdc);
 
-            double fontFactor = (double)width / System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
-            return fontFactor;
+            return (double)physicalHeight / Screen.PrimaryScreen.Bounds.Height;
         }
 
         /// <summary>
@@ -145,8 +142,7 @@ namespace Win32ApiUtils.Tools
         {
             // A one-pixel capture at the given screen point.
             using var bitmap = ScreenShot(x, y, 1, 1);
-            var color = bitmap.GetPixel(0, 0);
-            return color;
+            return bitmap.GetPixel(0, 0);
         }
 
 

@@ -13,7 +13,7 @@ namespace Win32ApiUtils.Tools
             int vHandle = Kernel32._lopen(filePath, 0x42);
             Kernel32.CloseHandle(vHandle);
             // A failed open also counts as occupied, e.g. for a missing file.
-            return vHandle == (int)HFILE_ERROR;
+            return vHandle == HFILE_ERROR;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Win32ApiUtils.Tools
 			User32.SetForegroundWindow(hwd);
 			User32.SetActiveWindow(hwd);
 			// 0x00F5 is BM_CLICK, which acts only on button-like controls.
-			User32.PostMessage(hwd, 0x00F5, (IntPtr)0, "0");
+			User32.PostMessage(hwd, 0x00F5, IntPtr.Zero, "0");
 			Thread.Sleep(waitTime);
 		}
 		
@@ -39,8 +39,8 @@ namespace Win32ApiUtils.Tools
 			User32.SetForegroundWindow(hwd);
 			User32.SetActiveWindow(hwd);
 			// WM_RBUTTONDOWN then WM_RBUTTONUP, posted without coordinates.
-			User32.PostMessage(hwd, 0x0204, (IntPtr) 0, "0");
-			User32.PostMessage(hwd, 0x0205, (IntPtr)0, "0");
+			User32.PostMessage(hwd, 0x0204, IntPtr.Zero, "0");
+			User32.PostMessage(hwd, 0x0205, IntPtr.Zero, "0");
 			Thread.Sleep(waitTime);
 		}
 

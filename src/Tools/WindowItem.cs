@@ -34,7 +34,7 @@ namespace Win32ApiUtils.Tools
             // Items built with a null parent stay roots and are added to no list.
             if (this.ParentWindowItem != null)
             {
-                this.ParentWindowItem?.AddChild(this);
+                this.ParentWindowItem.AddChild(this);
             }
         }
 
